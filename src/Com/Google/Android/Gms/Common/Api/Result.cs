@@ -1,0 +1,16 @@
+namespace Com.Google.Android.Gms.Common.Api
+{
+    public interface Result
+    {
+        Status getStatus();
+    }
+
+    /// <summary>
+    /// The callback type is limited to Result implementations, so onResult can always call
+    /// getStatus.
+    /// </summary>
+    public interface ResultCallback<R> where R : Result
+    {
+        void onResult(R arg_Result_1);
+    }
+}
