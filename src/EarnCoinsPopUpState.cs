@@ -52,12 +52,12 @@ public class EarnCoinsPopUpState : MonoBehaviour, UIState
 		if (_pressed) {
 			return;
 		}
-		if(AdVendor.Video.IsAvailable(true))
+		if(AdVendor.Video.IsAvailable())
 		{
 			GameFlowManager.Instance.isWatchingAd = true;
-			AdVendor.Video.Launch((result) => 
+			AdVendor.Video.ShowAd((result) => 
 				{
-					if(result == AdResult.Successful)
+					if(result == AdResult.Finished)
 					{
 						GameFlowManager.Instance.ServeGiftPopUp (GameFlowManager.GiftType.RandomCoins);
 						_pressed = true;

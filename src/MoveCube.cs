@@ -156,7 +156,7 @@ public class MoveCube : MonoBehaviour {
 	}
 	
 	
-	public void TankCubeAndPillar(bool withPillar){
+	public void TankCubeAndPillar(bool withPillar = true){
 		allowInput = false;
 		StartCoroutine(AllOver(withPillar));
 	}

@@ -49,6 +49,12 @@ namespace LANTAVAN.Server
             return LocalUser.showAds;
         }
 
+        public static void DisableAds(Action callback = null)
+        {
+            LocalUser.showAds = false;
+            ServerAssistant.Save(callback);
+        }
+
         
         public static bool IsTutorialComplete()
         {

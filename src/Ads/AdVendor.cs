@@ -1,0 +1,7 @@
+namespace Ads
+{
+    public static class AdVendor
+    {
+        public static IFullScreenAd Video;
+    }
+}

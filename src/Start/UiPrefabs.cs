@@ -1,0 +1,134 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The Resources prefabs UIManager opens by name: each an asset root with its state script, blanks for
+/// its serialized parts, the panels the script switches set as it expects them when it opens, and the
+/// static captions a player would see.
+/// </summary>
+public static class UiPrefabs
+{
+    public static void Register()
+    {
+        Make<LandingState>("LandingState", null, "BestLabel=BEST", "LastLabel=LAST", "PlayLabel=TAP  TO  PLAY");
+
+        CharacterPurchaseState store = Make<CharacterPurchaseState>("CharacterPurchaseState", null, "Title=CHARACTERS",
+            "purchaseButton/Label=BUY", "equipButton/Label=SELECT", "giftActive/Label=UNLOCK  RANDOM  100",
+            "giftInactive/Label=100  COINS  TO  UNLOCK", "removeAdsText/Label=+  NO  ADS");
+        Hide(store.giftActive);
+
+        GiftOpenState gift = Make<GiftOpenState>("GiftOpenState", s => s.coinObject = CoinPrefab(), "okButton/Label=OK");
+        Under(gift.notificationSlider, gift.notificationText);
+        Hide(gift.notificationSlider, gift.randomPresent, gift.coinPresent);
+
+        OptionsPopUpState options = Make<OptionsPopUpState>("OptionsPopUpState", null, "Title=OPTIONS", "SoundLabel=SOUND", "MusicLabel=MUSIC");
+        Hide(options.soundOff, options.musicOff);
+
+        Make<TutorialPopUpState>("TutorialPopUpState", null, "Title=HOW  TO  PLAY", "Body=SWIPE  OR  TAP  TO  HOP  ALONG  THE  HIDDEN  PATH");
+        Make<QuitGamePopUpState>("QuitGamePopUpState", null, "Title=QUIT  GAME?");
+        Make<PurchaseUnavailablePopUp>("PurchaseUnavailablePopUp", null, "Title=PURCHASE  UNAVAILABLE");
+
+        TimedGiftPopUpState timed = Make<TimedGiftPopUpState>("TimedGiftPopUpState", null, "Title=FREE  GIFT", "giftClaim/Label=CLAIM");
+        Under(timed.giftTime, timed.giftTimeText);
+        Hide(timed.giftClaim);
+
+        CoinsUntilUnlockState until = Make<CoinsUntilUnlockState>("CoinsUntilUnlockState", null, "giftObjects/Label=UNLOCK  A  RANDOM  CHARACTER");
+        Under(until.notEnoughObject, until.textUntilunlock);
+        Hide(until.giftObjects);
+
+        EarnCoinsPopUpState earn = Make<EarnCoinsPopUpState>("EarnCoinsPopUpState", null, "Title=FREE  COINS",
+            "watchText/Label=WATCH  A  VIDEO  FOR  COINS", "noAdsPanel/Label=NO  VIDEOS  AVAILABLE");
+        Hide(earn.noAdsPanel);
+
+        Make<FreeGiftPopUpState>("FreeGiftPopUpState", null, "Title=FREE  GIFT");
+
+        LoanCharacterPopUpState loan = Make<LoanCharacterPopUpState>("LoanCharacterPopUpState", null,
+            "lastChanceText/Label=LAST  CHANCE!", "removeAdsText/Label=+  NO  ADS");
+        Under(loan.offerPanel, loan.characterNameOfferText);
+        Under(loan.dealPanel, loan.characterNameDealText, loan.dealAmountText);
+        Hide(loan.dealPanel, loan.lastChanceText);
+
+        Hide(Make<LinkToGameServicesPopUp>("LinkToGameServicesPopUp", null).iOSButtons);
+        Make<RateGamePopUp>("RateGamePopUp", null, "Title=ENJOYING  THE  GAME?  RATE  IT!");
+        Make<SignInToGameCentrePopUp>("SignInToGameCentrePopUp", null, "Title=SIGN  IN  TO  GAME  CENTER");
+        Make<CrossPromoPopUpState>("MMRCrossPromoPopUpState", s => s.MMR = true, "Title=TRY  OUR  OTHER  GAMES");
+        Make<CrossPromoPopUpState>("WRTCrossPromoPopUpState", s => s.WRT = true, "Title=TRY  OUR  OTHER  GAMES");
+        Make<CrossPromoPopUpState>("ForestHomeCrossPromoPopUpState", s => s.ForestHome = true, "Title=TRY  OUR  OTHER  GAMES");
+        Make<CrossPromoPopUpState>("HammerTimeCrossPromoPopUpState", s => s.HammerTime = true, "Title=TRY  OUR  OTHER  GAMES");
+        Make<OptionsState>("OptionsState", null, "Title=OPTIONS");
+        Make<OptionsPopup>("OptionsPopup", null, "Title=OPTIONS");
+        Make<StackPopup>("StackPopup", null, "Title=STACK");
+    }
+
+    /// <summary>
+    /// Registers an asset root named after the prefab holding T: setup runs before the blanks are
+    /// filled; a caption "Name=TEXT" is a Text child of the root, "part/Name=TEXT" one under that part.
+    /// </summary>
+    static T Make<T>(string name, Action<T> setup, params string[] captions) where T : Component
+    {
+        GameObject root = Engine.CreatePrefab(name);
+        T state = root.AddComponent<T>();
+
+        if (setup != null)
+        {
+            setup(state);
+        }
+
+        Build.Fill(state);
+
+        foreach (string caption in captions)
+        {
+            string[] path = caption.Split('=')[0].Split('/');
+            GameObject parent = path.Length == 1 ? root : Part(root, path[0]);
+            Build.Child(parent, path[path.Length - 1]).AddComponent<Text>().text = caption.Substring(caption.IndexOf('=') + 1);
+        }
+
+        Engine.RegisterPrefab(name, root);
+        return state;
+    }
+
+    static GameObject Part(GameObject root, string name)
+    {
+        for (int i = 0; i < root.transform.childCount; i++)
+        {
+            if (root.transform.GetChild(i).gameObject.name == name)
+            {
+                return root.transform.GetChild(i).gameObject;
+            }
+        }
+
+        throw new ArgumentException("No part " + name + " under " + root.name);
+    }
+
+    static GameObject ObjectOf(UnityEngine.Object part)
+    {
+        return part as GameObject ?? ((Component)part).gameObject;
+    }
+
+    static void Hide(params UnityEngine.Object[] parts)
+    {
+        foreach (UnityEngine.Object part in parts)
+        {
+            ObjectOf(part).SetActive(false);
+        }
+    }
+
+    static void Under(UnityEngine.Object panel, params UnityEngine.Object[] parts)
+    {
+        foreach (UnityEngine.Object part in parts)
+        {
+            ObjectOf(part).transform.SetParent(ObjectOf(panel).transform, false);
+        }
+    }
+
+    /// <summary>The coins a gift of coins shows: a spinning coin model.</summary>
+    static GameObject CoinPrefab()
+    {
+        GameObject prefab = Engine.CreatePrefab("GiftCoins");
+        GameObject coin = Build.Child(prefab, "Coin");
+        coin.AddComponent<MeshRenderer>().sharedMaterial = new Material("Coin");
+        coin.AddComponent<RotateCoin>();
+        return prefab;
+    }
+}

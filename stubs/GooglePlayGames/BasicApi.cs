@@ -1,0 +1,40 @@
+// Stand-in for the Google Play Games plug-in: its client configuration and status types.
+namespace GooglePlayGames.BasicApi
+{
+    public enum CommonStatusCodes
+    {
+        Success = 0,
+        SignInRequired = 4,
+        NetworkError = 7,
+        InternalError = 8,
+        Timeout = 15
+    }
+
+    public class PlayGamesClientConfiguration
+    {
+        public bool IsSavedGamesEnabled { get; private set; }
+
+        public class Builder
+        {
+            private bool _savedGames;
+
+            public Builder EnableSavedGames()
+            {
+                _savedGames = true;
+                return this;
+            }
+
+            public PlayGamesClientConfiguration Build()
+            {
+                return new PlayGamesClientConfiguration { IsSavedGamesEnabled = _savedGames };
+            }
+        }
+    }
+}
+
+namespace GooglePlayGames.Native.PInvoke
+{
+    public class PlatformConfiguration
+    {
+    }
+}
