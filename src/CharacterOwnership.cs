@@ -10,7 +10,6 @@ public class CharacterOwnership : MonoBehaviour
     public static CharacterOwnership Instance;
 
     private const int RandomId = -1;
-    private const string ProductPrefix = "skyhoppers.character.";
 
     public int currentSelectedCharacter;
     public Material _unlockedMaterial;
@@ -61,7 +60,8 @@ public class CharacterOwnership : MonoBehaviour
     {
         foreach (Character character in CharacterSelectControl.Instance.characters)
         {
-            if (ProductPrefix + character.purchaseId == productId)
+            // Purchase builds the store's product id as a prefix, a dot and the purchase id.
+            if (productId.EndsWith("." + character.purchaseId))
             {
                 BuyCharacter(character.id);
                 return;
