@@ -95,6 +95,7 @@ namespace LANTAVAN.Server
                 if (result.isSuccessful && result.payload != null && result.payload.Length > 0)
                 {
                     UserAssistant.LocalUser.Merge(FileIO.Deserialize<User>(result.payload, true));
+                    Validate.User();
                     Save(callback);
                 }
                 else
