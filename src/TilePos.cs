@@ -82,6 +82,8 @@ public class TilePos : MonoBehaviour
         isSafePlate = false;
         isLastSolutionTile = false;
         shakePlatform = false;
+        isPath = false;
+        _attemptedSpawn = false;
 
         if (_coinRef != null)
             Destroy(_coinRef);
@@ -396,7 +398,7 @@ public class TilePos : MonoBehaviour
         {
             gridLoader.FreezeAllPillars();
             BitAnalytics.Analytics.Event("Game Over : Tile Collapse", gridLoader.GetScore());
-            gridLoader.TankCubeAndPillar(true);
+            gridLoader.characterControl.TankCubeAndPillar(true);
 
             StartCoroutine(ResetGame());
         }
