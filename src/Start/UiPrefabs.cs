@@ -46,7 +46,7 @@ public static class UiPrefabs
         LoanCharacterPopUpState loan = Make<LoanCharacterPopUpState>("LoanCharacterPopUpState", null,
             "lastChanceText/Label=LAST  CHANCE!", "removeAdsText/Label=+  NO  ADS");
         Under(loan.offerPanel, loan.characterNameOfferText);
-        Under(loan.dealPanel, loan.characterNameDealText, loan.dealAmountText);
+        Under(loan.dealPanel, loan.characterNameDealText, loan.dealAmountText, loan.turnsLeftText, loan.lastChanceText);
         Hide(loan.dealPanel, loan.lastChanceText);
 
         Hide(Make<LinkToGameServicesPopUp>("LinkToGameServicesPopUp", null).iOSButtons);
