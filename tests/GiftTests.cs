@@ -239,9 +239,8 @@ public class GiftTests
         Engine.Wait(1);
         Game.Click("CharacterPurchaseState.UnlockWithGift");
         Engine.Wait(0.5f);
-        Engine.Tap(540, 960);
-        Engine.Wait(4);
-        TakeReward();
+        Game.TakeGift();
+        Engine.Wait(2);
     }
 
     static int InPlay()

@@ -17,6 +17,9 @@ public static class Game
 {
     public static string DataPath;
 
+    // Hops along the path since the start: a loop that follows the path fails instead of running forever.
+    static int _pathHops;
+
     /// <summary>A first start on a new save folder, up to the landing screen.</summary>
     public static void Boot(params string[] args)
     {
@@ -28,6 +31,7 @@ public static class Game
     public static void Restart(params string[] args)
     {
         Engine.Reset();
+        _pathHops = 0;
         Application.persistentDataPath = DataPath;
         ForgetProcessState();
         GameStart.Boot(args.Concat(new[] { "--seed", "7" }).ToArray());
@@ -128,6 +132,15 @@ public static class Game
         Engine.Wait(0.2f);
     }
 
+    /// <summary>Opens the gift on screen with a tap and, once it has played, takes it with the back key.</summary>
+    public static void TakeGift()
+    {
+        Engine.Tap(540, 960);
+        Engine.Wait(4);
+        Engine.PressKey(KeyCode.Escape);
+        Engine.Wait(1.1f);
+    }
+
     /// <summary>The tiles still to step on in the current section.</summary>
     public static List<Vector2> PathAhead
     {
@@ -137,6 +150,7 @@ public static class Game
     /// <summary>One hop along the hidden path: sideways or forward toward its next tile, or off the section's end.</summary>
     public static void FollowPath()
     {
+        Assert.True(++_pathHops < 300, "the path never ends");
         Vector2 here = GridLoader.Instance.currentTilePosition;
 
         if (PathAhead.Count == 0)
@@ -149,14 +163,22 @@ public static class Game
         Hop(next.x > here.x ? KeyCode.RightArrow : next.x < here.x ? KeyCode.LeftArrow : KeyCode.UpArrow);
     }
 
-    /// <summary>A hop from the home row onto a tile of the next row that is not on the path: game over.</summary>
+    /// <summary>
+    /// A hop from the home row onto a tile of the next row that is not on the path: game over. From a
+    /// section's last tile the player first hops onto the next home row.
+    /// </summary>
     public static void HopOffPath()
     {
+        if (PathAhead.Count == 0)
+        {
+            FollowPath();
+        }
+
         Vector2 here = GridLoader.Instance.currentTilePosition;
         Vector2 first = PathAhead[0];
         float column = here.x == first.x ? (first.x > 0 ? first.x - 1 : first.x + 1) : here.x;
 
-        while (GridLoader.Instance.currentTilePosition.x != column)
+        for (int i = 0; i < 5 && GridLoader.Instance.currentTilePosition.x != column; i++)
         {
             Hop(column > GridLoader.Instance.currentTilePosition.x ? KeyCode.RightArrow : KeyCode.LeftArrow);
         }

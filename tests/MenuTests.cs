@@ -38,14 +38,6 @@ public class MenuTests
         Engine.Wait(1.1f);
     }
 
-    // Tap opens the present; Escape takes it once it has played (~3.75 s for a character).
-    static void TakeGift()
-    {
-        Engine.Tap(540, 960);
-        Engine.Wait(4);
-        Back();
-    }
-
     [Fact]
     public void LandingShowsBestScoreLastScoreAndCoins()
     {
@@ -132,7 +124,7 @@ public class MenuTests
         Character won = ById(CharacterOwnership.Instance.currentSelectedCharacter);
         Assert.Equal(won.animalName, Game.Text("nameText"));
         UserAssistant.LocalUser.currency = 120;
-        TakeGift();
+        Game.TakeGift();
 
         Assert.True(Game.Showing("LandingState"));
         Assert.True(UserAssistant.CheckCharacterOwned(won.id));
@@ -145,7 +137,7 @@ public class MenuTests
         Assert.Equal(20, (int)UserAssistant.LocalUser.currency);
         Assert.True(Game.Showing("GiftOpenState"));
         won = ById(CharacterOwnership.Instance.currentSelectedCharacter);
-        TakeGift();
+        Game.TakeGift();
         Assert.Equal(3, UserAssistant.GetCharactersOwnedCount());
         Assert.Equal(won.id, Equipped.id);
 

@@ -40,17 +40,6 @@ public class RunTests
         }
     }
 
-    /// <summary>A hop onto a wrong tile (from the next section's home row when no path is left).</summary>
-    static void Miss()
-    {
-        if (Game.PathAhead.Count == 0)
-        {
-            Game.FollowPath();
-        }
-
-        Game.HopOffPath();
-    }
-
     /// <summary>The game over has played out: the landing screen shows that last score.</summary>
     static void BackOnLanding(int lastScore)
     {
@@ -107,7 +96,7 @@ public class RunTests
         }
 
         Assert.True(taps > 0 && swipes > 0 && score > 2);
-        Miss();
+        Game.HopOffPath();
         Assert.True(Grid._gameOver);
         BackOnLanding(score);
         Assert.Equal(score.ToString(), Game.Text("bestScore"));
@@ -277,7 +266,7 @@ public class RunTests
         Assert.Equal("SCORE", Game.Text("scoreTitle"));
         Game.FollowPath();
         Assert.Equal("NEW BEST!", Game.Text("scoreTitle"));
-        Miss();
+        Game.HopOffPath();
         BackOnLanding(3);
         Assert.Equal("3", Game.Text("bestScore"));
 
@@ -286,7 +275,7 @@ public class RunTests
         Assert.Equal("3", Game.Text("bestScore"));
         Game.Play();
         OnPath();
-        Miss();
+        Game.HopOffPath();
         BackOnLanding(1);
         Assert.Equal("3", Game.Text("bestScore"));
     }

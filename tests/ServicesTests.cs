@@ -82,10 +82,7 @@ public class ServicesTests
         Engine.Wait(1);
         Game.Click("CharacterPurchaseState.UnlockWithGift");
         Engine.Wait(1);
-        Engine.Tap(540, 960);
-        Engine.Wait(4);
-        Engine.PressKey(KeyCode.Escape);
-        Engine.Wait(1);
+        Game.TakeGift();
 
         string shown = Game.Log(() => Game.Click("LandingState.OpenTutorial"));
         Assert.Contains(AchievementList.GetAchievemenId("Hoarder") + ": 100% (completed)", shown);
