@@ -25,6 +25,21 @@ public static class Build
         return o;
     }
 
+    public static Text Label(GameObject parent, string name, string text)
+    {
+        Text label = Child(parent, name).AddComponent<Text>();
+        label.text = text;
+        return label;
+    }
+
+    /// <summary>A blank model on the object: a renderer drawing the given material.</summary>
+    public static MeshRenderer Model(GameObject owner, Material material)
+    {
+        MeshRenderer renderer = owner.AddComponent<MeshRenderer>();
+        renderer.sharedMaterial = material;
+        return renderer;
+    }
+
     public static AnimationCurve Linear()
     {
         return new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Scene 2, "Game Scene": the objects the Unity scene held, made in code because no scene file exists.
@@ -67,14 +66,14 @@ public static class GameScene
         GameObject hud = Build.Child(canvas, "GameUI");
         GameUIHandler ui = hud.AddComponent<GameUIHandler>();
         ui.bestScoreHolder = Build.Child(hud, "BestScore", false);
-        Label(ui.bestScoreHolder, "BestTitle", "BEST");
-        ui.bestScoreText = Label(ui.bestScoreHolder, "BestScoreText", "0");
+        Build.Label(ui.bestScoreHolder, "BestTitle", "BEST");
+        ui.bestScoreText = Build.Label(ui.bestScoreHolder, "BestScoreText", "0");
         Build.Fill(ui);
         ui.scoreTitle.text = "SCORE";
         ui.scoreCount.text = "0";
         ui.pauseButton.SetActive(false);
         ui.pauseGameUI.SetActive(false);
-        Label(ui.pauseGameUI, "Title", "PAUSED");
+        Build.Label(ui.pauseGameUI, "Title", "PAUSED");
         Build.Child(hud, "GooglePlayIcon").AddComponent<IconPlatformToggle>().isGoogle = true;
         Build.Child(hud, "GameCentreIcon").AddComponent<IconPlatformToggle>().isIos = true;
 
@@ -134,7 +133,7 @@ public static class GameScene
         theme.cloudSpawn = clouds;
 
         GameObject sky = Build.Child(rig, "Background", new Vector3(0, 10, 60));
-        Model(sky, theme.backgroundMaterial);
+        Build.Model(sky, theme.backgroundMaterial);
         StarScroller stars = sky.AddComponent<StarScroller>();
         stars.scrollSpeedx = 0.005f;
         stars.scrollSpeedy = 0.01f;
@@ -144,7 +143,7 @@ public static class GameScene
         cycle.objects = new GameObject[3];
         for (int i = 0; i < cycle.objects.Length; i++)
         {
-            cycle.objects[i] = Model(Build.Child(beacon, "Frame" + i, i == 0), theme.backgroundObjectsMaterial).gameObject;
+            cycle.objects[i] = Build.Model(Build.Child(beacon, "Frame" + i, i == 0), theme.backgroundObjectsMaterial).gameObject;
         }
         cycle.animationDelayTime = 0.4f;
 
@@ -153,7 +152,7 @@ public static class GameScene
         SetHomePlate plate = home.AddComponent<SetHomePlate>();
         plate.flagObject = Prefab("HomeFlag", theme.flagBaseColor);
         plate.position = Build.Child(home, "FlagPosition", new Vector3(0, 0.5f, 0)).transform;
-        plate.pathObj = Model(Build.Child(home, "Path"), theme.tileStraightMaterial).gameObject;
+        plate.pathObj = Build.Model(Build.Child(home, "Path"), theme.tileStraightMaterial).gameObject;
     }
 
     /// <summary>
@@ -163,15 +162,15 @@ public static class GameScene
     static GameObject Tile(string name, ThemeManager theme, Material original, Material safe, GameObject[] pieces, GameObject coin, GameObject lightning)
     {
         GameObject root = Engine.CreatePrefab(name);
-        Transform flag = Model(Build.Child(root, "Flag", false), theme.flagBaseColor).transform;
+        Transform flag = Build.Model(Build.Child(root, "Flag", false), theme.flagBaseColor).transform;
         Transform marker = Build.Child(root, "MarkerPos", new Vector3(0, 0.51f, 0)).transform;
-        GameObject litUp = Model(Build.Child(root, "LitUp", false), theme.tileStraightMaterial).gameObject;
+        GameObject litUp = Build.Model(Build.Child(root, "LitUp", false), theme.tileStraightMaterial).gameObject;
         Transform confetti = Build.Child(root, "ConfettiSpawnPos", new Vector3(0, 1, 0)).transform;
-        MeshRenderer glow = Model(Build.Child(root, "EnterTile", false), theme.pathEnterEffect);
+        MeshRenderer glow = Build.Model(Build.Child(root, "EnterTile", false), theme.pathEnterEffect);
         glow.gameObject.AddComponent<PulseEffect>().rend = glow;
 
         TilePos tile = root.AddComponent<TilePos>();
-        tile.thisTileRenderer = Model(root, original);
+        tile.thisTileRenderer = Build.Model(root, original);
         tile.originalMaterial = original;
         tile.safePlatMaterial = safe;
         tile.flagObject = flag;
@@ -238,7 +237,7 @@ public static class GameScene
     static GameObject Drifter(string name, Material material)
     {
         GameObject root = Engine.CreatePrefab(name);
-        MeshRenderer model = Model(Build.Child(root, "Model"), material);
+        MeshRenderer model = Build.Model(Build.Child(root, "Model"), material);
         BackgroundObject drift = root.AddComponent<BackgroundObject>();
         drift.localSpin = model.transform;
         drift.localSpinSpeed = 20f;
@@ -252,7 +251,7 @@ public static class GameScene
         if (cannonBall != null)
         {
             GameObject barrel = Build.Child(platform, "Cannon", new Vector3(0, 1, 0));
-            Model(barrel, material);
+            Build.Model(barrel, material);
             Cannon cannon = barrel.AddComponent<Cannon>();
             cannon.fireTransform = Build.Child(barrel, "FireTransform", new Vector3(0.6f, 0.2f, 0)).transform;
             cannon.cannonBall = cannonBall;
@@ -273,22 +272,8 @@ public static class GameScene
         return points;
     }
 
-    static Text Label(GameObject parent, string name, string text)
-    {
-        Text label = Build.Child(parent, name).AddComponent<Text>();
-        label.text = text;
-        return label;
-    }
-
-    static MeshRenderer Model(GameObject owner, Material material)
-    {
-        MeshRenderer renderer = owner.AddComponent<MeshRenderer>();
-        renderer.sharedMaterial = material;
-        return renderer;
-    }
-
     static GameObject Prefab(string name, Material material)
     {
-        return Model(Engine.CreatePrefab(name), material).gameObject;
+        return Build.Model(Engine.CreatePrefab(name), material).gameObject;
     }
 }

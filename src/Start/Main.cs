@@ -88,7 +88,7 @@ public static class GameStart
     {
         GameObject prefab = Engine.CreatePrefab(animalName);
         GameObject model = Build.Child(prefab, "Model");
-        model.AddComponent<MeshRenderer>().sharedMaterial = new Material(animalName);
+        Build.Model(model, new Material(animalName));
         model.AddComponent<Animator>();
         GameObject[] poses = new GameObject[animated ? 3 : 0];
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The Resources prefabs UIManager opens by name: each an asset root with its state script, blanks for
@@ -81,7 +80,7 @@ public static class UiPrefabs
         {
             string[] path = caption.Split('=')[0].Split('/');
             GameObject parent = path.Length == 1 ? root : Part(root, path[0]);
-            Build.Child(parent, path[path.Length - 1]).AddComponent<Text>().text = caption.Substring(caption.IndexOf('=') + 1);
+            Build.Label(parent, path[path.Length - 1], caption.Substring(caption.IndexOf('=') + 1));
         }
 
         Engine.RegisterPrefab(name, root);
@@ -127,7 +126,7 @@ public static class UiPrefabs
     {
         GameObject prefab = Engine.CreatePrefab("GiftCoins");
         GameObject coin = Build.Child(prefab, "Coin");
-        coin.AddComponent<MeshRenderer>().sharedMaterial = new Material("Coin");
+        Build.Model(coin, new Material("Coin"));
         coin.AddComponent<RotateCoin>();
         return prefab;
     }
