@@ -18,7 +18,6 @@ public class GameFlowManager : MonoBehaviour
         RandomCoinTimedGift
     }
 
-    private const int GiftPrice = 100;
     private const int LoanGames = 3;
     private const int LoanBonus = 100;
     private const int NoCharacter = -1;
@@ -69,12 +68,22 @@ public class GameFlowManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// While a character is still to own, offers the gift popups whatever the coins, one frame later:
+    /// a caller may open LandingState right after this.
+    /// </summary>
     public void CheckCoinCap()
     {
-        if (UserAssistant.LocalUser.currency >= GiftPrice && !CharacterOwnership.Instance.AllCharactersOwned())
+        if (!CharacterOwnership.Instance.AllCharactersOwned())
         {
-            UIManager.Instance.CheckGiftDisplay();
+            StartCoroutine(DelayGiftDisplay());
         }
+    }
+
+    IEnumerator DelayGiftDisplay()
+    {
+        yield return null;
+        UIManager.Instance.CheckGiftDisplay();
     }
 
     public void ServeGiftPopUp(GiftType type, int characterId = -1, int coins = 0, float delay = 0)

@@ -13,15 +13,16 @@ public class GiftTests
         Game.Boot();
         Game.Play();
         UserAssistant.LocalUser.giftUnlockTime = DateTime.UtcNow.AddMinutes(90.5);
-        EndGame();
+        Game.EndGame();
 
         Assert.True(Game.Showing("TimedGiftPopUpState"));
         Assert.StartsWith("01:30:", Game.Text("giftTimeText"));
         Assert.DoesNotContain("CLAIM", Game.Screen);
+        Assert.NotNull(Engine.Click("TimedGiftPopUpState.ClaimGift"));
 
         Game.Play();
         UserAssistant.LocalUser.giftUnlockTime = DateTime.UtcNow.AddSeconds(-1);
-        EndGame();
+        Game.EndGame();
         Assert.Contains("CLAIM", Game.Screen);
         Assert.DoesNotContain("giftTimeText", Game.Screen);
 
@@ -37,13 +38,10 @@ public class GiftTests
         Assert.Equal(before + coins, (int)UserAssistant.LocalUser.currency);
         Assert.StartsWith("Gift  Reminder  00:05:", Game.Text("notificationText"));
 
-        GiftOpenState gift = GameObject.Find("GiftOpenState(Clone)").GetComponent<GiftOpenState>();
-        gift.notificationSlider.value = 0;
         Game.Click("GiftOpenState.ToggleNotificationSlider");
         Assert.Equal(0, PlayerPrefs.GetInt("NotificiationsActive"));
         Assert.Empty(NotificationManager.PendingNotifications);
 
-        gift.notificationSlider.value = 1;
         Game.Click("GiftOpenState.ToggleNotificationSlider");
         Assert.Equal(UserAssistant.LocalUser.giftUnlockTime.ToLocalTime(), NotificationManager.PendingNotifications.Single().fireTime);
     }
@@ -52,7 +50,7 @@ public class GiftTests
     public void VideoAdGivesCoinsAndNoVideoShowsTheNoAdsPanel()
     {
         Game.Boot();
-        Game.Click("UIManager.OpenPopup", "EarnCoinsPopUpState");
+        Game.Open("EarnCoinsPopUpState");
         int before = UserAssistant.LocalUser.currency;
         Game.Click("EarnCoinsPopUpState.EarnCoinsClaim");
         Assert.Equal(before, (int)UserAssistant.LocalUser.currency);
@@ -64,7 +62,7 @@ public class GiftTests
         TakeReward();
 
         AdVendor.Video = new AdNetwork.RewardedVideoAd();
-        Game.Click("UIManager.OpenPopup", "EarnCoinsPopUpState");
+        Game.Open("EarnCoinsPopUpState");
         Game.Click("EarnCoinsPopUpState.EarnCoinsClaim");
         Engine.Wait(1);
         Assert.Contains("NO  VIDEOS  AVAILABLE", Game.Screen);
@@ -76,9 +74,11 @@ public class GiftTests
     public void FreeGiftGivesCoins()
     {
         Game.Boot();
-        Game.Click("UIManager.OpenPopup", "FreeGiftPopUpState");
+        Game.Open("FreeGiftPopUpState");
         int before = UserAssistant.LocalUser.currency;
         Game.Click("FreeGiftPopUpState.ClaimFreeGift");
+        Game.Open("EarnCoinsPopUpState");
+        Assert.False(Game.Showing("EarnCoinsPopUpState"));
 
         int coins = OpenCoinGift();
         Assert.Equal(before + coins, (int)UserAssistant.LocalUser.currency);
@@ -103,7 +103,7 @@ public class GiftTests
         Game.Click("LoanCharacterPopUpState.AcceptAndPlay");
         Engine.Wait(1);
         Assert.Equal(loan.id, InPlay());
-        EndGame();
+        Game.EndGame();
         Assert.Equal(loan.id, InPlay());
         Assert.Equal("2 TURNS LEFT!", Game.Text("turnsLeftText"));
         Assert.Equal("100", Game.Text("dealAmountText"));
@@ -154,7 +154,7 @@ public class GiftTests
         Character loan = GameFlowManager.Instance.LoanedCharacterInfo();
         Game.Click("LoanCharacterPopUpState.AcceptAndPlay");
         Engine.Wait(1);
-        EndGame();
+        Game.EndGame();
 
         string product = null;
         Action<Unibill.PurchaseFailedEvent> refused = e => product = e.PurchasedItem.Id;
@@ -200,20 +200,7 @@ public class GiftTests
     static void QuickGame()
     {
         Game.Play();
-        EndGame();
-    }
-
-    // A wrong hop, then the landing screen and its popups.
-    static void EndGame()
-    {
-        Game.HopOffPath();
-
-        for (int i = 0; i < 50 && !Game.Showing("LandingState"); i++)
-        {
-            Engine.Wait(0.2f);
-        }
-
-        Engine.Wait(2);
+        Game.EndGame();
     }
 
     // Taps the gift on screen open and waits for its coins; returns the coins it shows.

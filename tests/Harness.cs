@@ -77,9 +77,15 @@ public static class Game
     }
 
     /// <summary>A button press; fails the test when the button is not on the screen.</summary>
-    public static void Click(string typeDotMethod, string text = null)
+    public static void Click(string typeDotMethod)
     {
-        Assert.Null(Engine.Click(typeDotMethod, text));
+        Assert.Null(Engine.Click(typeDotMethod));
+    }
+
+    /// <summary>Opens a popup that no code of the game opens, as the console's open does.</summary>
+    public static void Open(string popup)
+    {
+        Assert.Null(Engine.Open(popup));
     }
 
     public static string Screen
@@ -130,6 +136,19 @@ public static class Game
     {
         Engine.PressKey(key);
         Engine.Wait(0.2f);
+    }
+
+    /// <summary>A wrong hop, then the landing screen and its popups.</summary>
+    public static void EndGame()
+    {
+        HopOffPath();
+
+        for (int i = 0; i < 50 && !Showing("LandingState"); i++)
+        {
+            Engine.Wait(0.2f);
+        }
+
+        Engine.Wait(2);
     }
 
     /// <summary>Opens the gift on screen with a tap and, once it has played, takes it with the back key.</summary>

@@ -66,7 +66,7 @@ public class MenuTests
         Assert.NotEqual(shown, Game.Text("characterName"));
         Assert.Equal(ById(2).animalName, Game.Text("characterName"));
         Game.Click("CharacterPurchaseState.SelectCharacter");
-        Engine.Wait(1);
+        Engine.Wait(2);
 
         Assert.True(Game.Showing("LandingState"));
         Assert.Equal(2, Equipped.id);
@@ -92,6 +92,7 @@ public class MenuTests
         Unibiller.onPurchaseFailed += e => product = e.PurchasedItem.Id;
         OpenStore();
         BrowseTo(1);
+        Assert.NotNull(Engine.Click("CharacterOwnership.BuyCharacter"));
         Game.Click("CharacterPurchaseState.PurchaseCharacter");
         Engine.Wait(1);
 
@@ -141,8 +142,7 @@ public class MenuTests
         Assert.Equal(3, UserAssistant.GetCharactersOwnedCount());
         Assert.Equal(won.id, Equipped.id);
 
-        Game.Click("UIManager.OpenPopup", "CoinsUntilUnlockState");
-        Engine.Frame();
+        Engine.Wait(1);
         Assert.Equal("<color=#ffff00ff>80  </color>Coins  TO  GO", Game.Text("textUntilunlock"));
     }
 
@@ -170,31 +170,30 @@ public class MenuTests
     }
 
     [Fact]
-    public void UnderHundredCoinsNoGiftIsServedAndTheCoinsToGoAreShown()
+    public void UnderHundredCoinsTheGiftPopupsShowTheCoinsToGoAfterAGameAndTheStoresCloseButton()
     {
         Game.Boot();
         UserAssistant.LocalUser.currency = 99;
+        Game.Play();
+        Game.EndGame();
+        Assert.True(Game.Showing("TimedGiftPopUpState"));
+        Assert.Equal("<color=#ffff00ff>1  </color>Coin  TO  GO", Game.Text("textUntilunlock"));
+        Assert.NotNull(Engine.Click("CoinsUntilUnlockState.UnlockRandomGift"));
+
         OpenStore();
         Assert.Contains("100  COINS  TO  UNLOCK", Game.Screen);
         Assert.DoesNotContain("UNLOCK  RANDOM  100", Game.Screen);
-        Game.Click("CharacterPurchaseState.UnlockWithGift");
-        Engine.Frame();
-        Assert.False(Game.Showing("GiftOpenState"));
+        Assert.NotNull(Engine.Click("CharacterPurchaseState.UnlockWithGift"));
+        Game.Click("CharacterPurchaseState.CloseSelectCharacter");
+        Engine.Wait(2);
 
-        Back();
-        Game.Click("UIManager.OpenPopup", "CoinsUntilUnlockState");
-        Engine.Frame();
-        Assert.Equal("<color=#ffff00ff>1  </color>Coin  TO  GO", Game.Text("textUntilunlock"));
-        Game.Click("CoinsUntilUnlockState.UnlockRandomGift");
-        Engine.Frame();
-
-        Assert.False(Game.Showing("GiftOpenState"));
+        Assert.True(Game.Showing("LandingState") && Game.Showing("TimedGiftPopUpState") && Game.Showing("CoinsUntilUnlockState"));
         Assert.Equal(99, (int)UserAssistant.LocalUser.currency);
         Assert.Equal(1, UserAssistant.GetCharactersOwnedCount());
     }
 
     [Fact]
-    public void WithEveryCharacterOwnedNoGiftIsOfferedAndAGiftRepeatsAnOwnedOne()
+    public void WithEveryCharacterOwnedNoGiftIsOffered()
     {
         Game.Boot();
         foreach (Character c in CharacterSelectControl.Instance.characters.Where(c => c.id >= 0))
@@ -207,20 +206,7 @@ public class MenuTests
         Assert.DoesNotContain("UNLOCK  RANDOM  100", Game.Screen);
         Assert.DoesNotContain("100  COINS  TO  UNLOCK", Game.Screen);
         Back();
-        Engine.Wait(1);
-        Assert.False(Game.Showing("CoinsUntilUnlockState"));
-
-        Game.Click("UIManager.OpenPopup", "CoinsUntilUnlockState");
-        Engine.Frame();
-        Game.Click("CoinsUntilUnlockState.UnlockRandomGift");
-        Engine.Frame();
-        Assert.True(Game.Showing("GiftOpenState"));
-        Assert.True(GameFlowManager.Instance.publicAlreadyOwned);
-        Assert.Equal(40, UserAssistant.GetCharactersOwnedCount());
-
-        // No popup opens over the gift screen.
-        Game.Click("UIManager.OpenPopup", "TimedGiftPopUpState");
-        Engine.Frame();
-        Assert.False(Game.Showing("TimedGiftPopUpState"));
+        Engine.Wait(2);
+        Assert.False(Game.Showing("CoinsUntilUnlockState") || Game.Showing("TimedGiftPopUpState"));
     }
 }

@@ -113,6 +113,7 @@ public class RunTests
         Game.Boot();
         Game.Play();
         AssertPaused(false);
+        Assert.NotNull(Engine.Click("GameUIHandler.BackToMenu"));
 
         Game.Click("GameUIHandler.PauseGame");
         AssertPaused(true);

@@ -101,7 +101,7 @@ public class ServicesTests
     {
         Game.Boot("--platform", "Android");
         PutSavedGame(new User { highScore = 77, currency = 5, charactersOwned = new List<ObscuredInt> { 12 }, showAds = true });
-        Game.Click("UIManager.OpenPopup", "LinkToGameServicesPopUp");
+        Game.Open("LinkToGameServicesPopUp");
 
         Game.Click("LinkToGameServicesPopUp.Link");
         Engine.Wait(0.6f);
@@ -147,7 +147,7 @@ public class ServicesTests
 
         foreach (string promo in promos)
         {
-            Game.Click("UIManager.OpenPopup", promo);
+            Game.Open(promo);
             string log = Game.Log(() => Game.Click("CrossPromoPopUpState.GoToPromoLink"));
             string[] opened = log.Split('\n').Where(l => l.Contains("OpenURL: https://")).ToArray();
             Assert.Single(opened);
@@ -163,7 +163,7 @@ public class ServicesTests
     public void GameCentreSignInPopupClosesOnNotNow()
     {
         Game.Boot();
-        Game.Click("UIManager.OpenPopup", "SignInToGameCentrePopUp");
+        Game.Open("SignInToGameCentrePopUp");
         Assert.True(Game.Showing("SignInToGameCentrePopUp"));
 
         Game.Click("SignInToGameCentrePopUp.NotNow");
@@ -176,12 +176,13 @@ public class ServicesTests
     public void UiTemplatesOpenAndClose()
     {
         Game.Boot();
-        Game.Click("UIManager.Open", "OptionsState");
+        Assert.NotNull(Engine.Open("GiftOpenState"));
+        Game.Open("OptionsState");
         Assert.True(Game.Showing("OptionsState") && !Game.Showing("LandingState"));
         Game.Click("OptionsState.OpenLanding");
         Assert.True(Game.Showing("LandingState") && !Game.Showing("OptionsState"));
 
-        Game.Click("UIManager.OpenPopup", "OptionsPopup");
+        Game.Open("OptionsPopup");
         Game.Click("OptionsPopup.OpenStack");
         Assert.True(Game.Showing("StackPopup"));
         Game.Click("StackPopup.ClosePopup");

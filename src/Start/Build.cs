@@ -32,6 +32,18 @@ public static class Build
         return label;
     }
 
+    /// <summary>
+    /// The object's switch, or else its button (added when missing), wired as a prefab holds it:
+    /// pressing it calls the target's method.
+    /// </summary>
+    public static void Wire(GameObject owner, Component target, string method)
+    {
+        Slider slider = owner.GetComponent<Slider>();
+        PersistentCall call = slider != null ? slider.onValueChanged : (owner.GetComponent<Button>() ?? owner.AddComponent<Button>()).onClick;
+        call.target = target;
+        call.methodName = method;
+    }
+
     /// <summary>A blank model on the object: a renderer drawing the given material.</summary>
     public static MeshRenderer Model(GameObject owner, Material material)
     {

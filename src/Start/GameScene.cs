@@ -74,6 +74,9 @@ public static class GameScene
         ui.pauseButton.SetActive(false);
         ui.pauseGameUI.SetActive(false);
         Build.Label(ui.pauseGameUI, "Title", "PAUSED");
+        Build.Wire(ui.pauseButton, ui, "PauseGame");
+        Build.Wire(Build.Child(ui.pauseGameUI, "ResumeButton"), ui, "PauseGame");
+        Build.Wire(Build.Child(ui.pauseGameUI, "MenuButton"), ui, "BackToMenu");
         Build.Child(hud, "GooglePlayIcon").AddComponent<IconPlatformToggle>().isGoogle = true;
         Build.Child(hud, "GameCentreIcon").AddComponent<IconPlatformToggle>().isIos = true;
 

@@ -46,6 +46,15 @@ public static class GameStart
         Engine.RegisterScene(1, "Character Select", CharacterSelectScene);
         Engine.RegisterScene(2, "Game Scene", GameScene.Create);
         UiPrefabs.Register();
+
+        // The popups that no code of the game opens, for the console's open.
+        foreach (string popup in new[] { "EarnCoinsPopUpState", "FreeGiftPopUpState", "MMRCrossPromoPopUpState", "WRTCrossPromoPopUpState",
+            "ForestHomeCrossPromoPopUpState", "HammerTimeCrossPromoPopUpState", "SignInToGameCentrePopUp", "LinkToGameServicesPopUp", "OptionsPopup" })
+        {
+            Engine.RegisterOpen(popup, () => UIManager.Instance.OpenPopup(popup));
+        }
+
+        Engine.RegisterOpen("OptionsState", () => UIManager.Instance.Open("OptionsState"));
     }
 
     static void BootScene()

@@ -3,66 +3,80 @@ using UnityEngine;
 
 /// <summary>
 /// The Resources prefabs UIManager opens by name: each an asset root with its state script, blanks for
-/// its serialized parts, the panels the script switches set as it expects them when it opens, and the
-/// static captions a player would see.
+/// its serialized parts, the panels the script switches set as it expects them when it opens, the
+/// static captions a player would see and the buttons a player presses.
 /// </summary>
 public static class UiPrefabs
 {
     public static void Register()
     {
-        Make<LandingState>("LandingState", null, "BestLabel=BEST", "LastLabel=LAST", "PlayLabel=TAP  TO  PLAY");
+        Make<LandingState>("LandingState", null, "BestLabel=BEST", "LastLabel=LAST", "PlayLabel=TAP  TO  PLAY", "PlayLabel>PlayGame",
+            "StoreButton>OpenCharacterStore", "LeaderboardsButton>OpenLeaderboards", "OptionsButton>OpenOptionsPopUp", "AchievementsButton>OpenTutorial");
 
         CharacterPurchaseState store = Make<CharacterPurchaseState>("CharacterPurchaseState", null, "Title=CHARACTERS",
             "purchaseButton/Label=BUY", "equipButton/Label=SELECT", "giftActive/Label=UNLOCK  RANDOM  100",
-            "giftInactive/Label=100  COINS  TO  UNLOCK", "removeAdsText/Label=+  NO  ADS");
+            "giftInactive/Label=100  COINS  TO  UNLOCK", "removeAdsText/Label=+  NO  ADS", "purchaseButton>PurchaseCharacter",
+            "equipButton>SelectCharacter", "giftButton>UnlockWithGift", "CloseButton>CloseSelectCharacter");
+        Under(store.giftActive, store.giftButton);
         Hide(store.giftActive);
 
-        GiftOpenState gift = Make<GiftOpenState>("GiftOpenState", s => s.coinObject = CoinPrefab(), "okButton/Label=OK");
+        GiftOpenState gift = Make<GiftOpenState>("GiftOpenState", s => s.coinObject = CoinPrefab(), "okButton/Label=OK", "okButton>ProcessReward",
+            "notificationSlider>ToggleNotificationSlider");
         Under(gift.notificationSlider, gift.notificationText);
         Hide(gift.notificationSlider, gift.randomPresent, gift.coinPresent);
 
-        OptionsPopUpState options = Make<OptionsPopUpState>("OptionsPopUpState", null, "Title=OPTIONS", "SoundLabel=SOUND", "MusicLabel=MUSIC");
+        OptionsPopUpState options = Make<OptionsPopUpState>("OptionsPopUpState", null, "Title=OPTIONS", "SoundLabel=SOUND", "MusicLabel=MUSIC",
+            "SoundLabel>ToggleSoundSetting", "MusicLabel>ToggleMusicSetting", "RestoreButton>RestorePurchases", "TutorialButton>GameService",
+            "CloseButton>CloseOptionsPress");
         Hide(options.soundOff, options.musicOff);
 
-        Make<TutorialPopUpState>("TutorialPopUpState", null, "Title=HOW  TO  PLAY", "Body=SWIPE  OR  TAP  TO  HOP  ALONG  THE  HIDDEN  PATH");
-        Make<QuitGamePopUpState>("QuitGamePopUpState", null, "Title=QUIT  GAME?");
-        Make<PurchaseUnavailablePopUp>("PurchaseUnavailablePopUp", null, "Title=PURCHASE  UNAVAILABLE");
+        Make<TutorialPopUpState>("TutorialPopUpState", null, "Title=HOW  TO  PLAY", "Body=SWIPE  OR  TAP  TO  HOP  ALONG  THE  HIDDEN  PATH",
+            "CloseButton>ClosePopup");
+        Make<QuitGamePopUpState>("QuitGamePopUpState", null, "Title=QUIT  GAME?", "QuitButton>QuitGame", "CloseButton>Close");
+        Make<PurchaseUnavailablePopUp>("PurchaseUnavailablePopUp", null, "Title=PURCHASE  UNAVAILABLE", "CloseButton>ClosePopup");
 
-        TimedGiftPopUpState timed = Make<TimedGiftPopUpState>("TimedGiftPopUpState", null, "Title=FREE  GIFT", "giftClaim/Label=CLAIM");
+        TimedGiftPopUpState timed = Make<TimedGiftPopUpState>("TimedGiftPopUpState", null, "Title=FREE  GIFT", "giftClaim/Label=CLAIM", "giftClaim>ClaimGift",
+            "CloseButton>ClosePopup");
         Under(timed.giftTime, timed.giftTimeText);
         Hide(timed.giftClaim);
 
-        CoinsUntilUnlockState until = Make<CoinsUntilUnlockState>("CoinsUntilUnlockState", null, "giftObjects/Label=UNLOCK  A  RANDOM  CHARACTER");
+        CoinsUntilUnlockState until = Make<CoinsUntilUnlockState>("CoinsUntilUnlockState", null, "giftObjects/Label=UNLOCK  A  RANDOM  CHARACTER",
+            "giftObjects>UnlockRandomGift", "CloseButton>ClosePopup");
         Under(until.notEnoughObject, until.textUntilunlock);
         Hide(until.giftObjects);
 
         EarnCoinsPopUpState earn = Make<EarnCoinsPopUpState>("EarnCoinsPopUpState", null, "Title=FREE  COINS",
-            "watchText/Label=WATCH  A  VIDEO  FOR  COINS", "noAdsPanel/Label=NO  VIDEOS  AVAILABLE");
+            "watchText/Label=WATCH  A  VIDEO  FOR  COINS", "noAdsPanel/Label=NO  VIDEOS  AVAILABLE", "watchPanel>EarnCoinsClaim", "CloseButton>ClosePopup");
         Hide(earn.noAdsPanel);
 
-        Make<FreeGiftPopUpState>("FreeGiftPopUpState", null, "Title=FREE  GIFT");
+        Make<FreeGiftPopUpState>("FreeGiftPopUpState", null, "Title=FREE  GIFT", "ClaimButton>ClaimFreeGift", "CloseButton>ClosePopup");
 
         LoanCharacterPopUpState loan = Make<LoanCharacterPopUpState>("LoanCharacterPopUpState", null,
-            "lastChanceText/Label=LAST  CHANCE!", "removeAdsText/Label=+  NO  ADS");
+            "lastChanceText/Label=LAST  CHANCE!", "removeAdsText/Label=+  NO  ADS",
+            "offerPanel/AcceptButton>AcceptAndPlay", "dealPanel/BuyButton>BuyCharacter", "CloseButton>ClosePopup");
         Under(loan.offerPanel, loan.characterNameOfferText);
         Under(loan.dealPanel, loan.characterNameDealText, loan.dealAmountText, loan.turnsLeftText, loan.lastChanceText);
         Hide(loan.dealPanel, loan.lastChanceText);
 
-        Hide(Make<LinkToGameServicesPopUp>("LinkToGameServicesPopUp", null).iOSButtons);
-        Make<RateGamePopUp>("RateGamePopUp", null, "Title=ENJOYING  THE  GAME?  RATE  IT!");
-        Make<SignInToGameCentrePopUp>("SignInToGameCentrePopUp", null, "Title=SIGN  IN  TO  GAME  CENTER");
-        Make<CrossPromoPopUpState>("MMRCrossPromoPopUpState", s => s.MMR = true, "Title=TRY  OUR  OTHER  GAMES");
-        Make<CrossPromoPopUpState>("WRTCrossPromoPopUpState", s => s.WRT = true, "Title=TRY  OUR  OTHER  GAMES");
-        Make<CrossPromoPopUpState>("ForestHomeCrossPromoPopUpState", s => s.ForestHome = true, "Title=TRY  OUR  OTHER  GAMES");
-        Make<CrossPromoPopUpState>("HammerTimeCrossPromoPopUpState", s => s.HammerTime = true, "Title=TRY  OUR  OTHER  GAMES");
-        Make<OptionsState>("OptionsState", null, "Title=OPTIONS");
-        Make<OptionsPopup>("OptionsPopup", null, "Title=OPTIONS");
-        Make<StackPopup>("StackPopup", null, "Title=STACK");
+        Hide(Make<LinkToGameServicesPopUp>("LinkToGameServicesPopUp", null, "googleButtons/LinkButton>Link",
+            "googleButtons/NotNowButton>NotNow").iOSButtons);
+        Make<RateGamePopUp>("RateGamePopUp", null, "Title=ENJOYING  THE  GAME?  RATE  IT!", "RateButton>GoToRate", "CloseButton>ClosePopup");
+        Make<SignInToGameCentrePopUp>("SignInToGameCentrePopUp", null, "Title=SIGN  IN  TO  GAME  CENTER", "NotNowButton>NotNow");
+        string[] promo = { "Title=TRY  OUR  OTHER  GAMES", "PromoButton>GoToPromoLink", "CloseButton>ClosePopup" };
+        Make<CrossPromoPopUpState>("MMRCrossPromoPopUpState", s => s.MMR = true, promo);
+        Make<CrossPromoPopUpState>("WRTCrossPromoPopUpState", s => s.WRT = true, promo);
+        Make<CrossPromoPopUpState>("ForestHomeCrossPromoPopUpState", s => s.ForestHome = true, promo);
+        Make<CrossPromoPopUpState>("HammerTimeCrossPromoPopUpState", s => s.HammerTime = true, promo);
+        Make<OptionsState>("OptionsState", null, "Title=OPTIONS", "LandingButton>OpenLanding");
+        Make<OptionsPopup>("OptionsPopup", null, "Title=OPTIONS", "StackButton>OpenStack", "CloseButton>ClosePopup");
+        Make<StackPopup>("StackPopup", null, "Title=STACK", "CloseButton>ClosePopup");
     }
 
     /// <summary>
     /// Registers an asset root named after the prefab holding T: setup runs before the blanks are
-    /// filled; a caption "Name=TEXT" is a Text child of the root, "part/Name=TEXT" one under that part.
+    /// filled; a caption "Name=TEXT" is a Text child of the root, "part/Name=TEXT" one under that part;
+    /// "Name>Method" (or "part/Name>Method") wires the button or switch on that child, made when
+    /// missing, to T's method.
     /// </summary>
     static T Make<T>(string name, Action<T> setup, params string[] captions) where T : Component
     {
@@ -78,16 +92,25 @@ public static class UiPrefabs
 
         foreach (string caption in captions)
         {
-            string[] path = caption.Split('=')[0].Split('/');
+            int mark = caption.IndexOfAny(new[] { '=', '>' });
+            string[] path = caption.Substring(0, mark).Split('/');
             GameObject parent = path.Length == 1 ? root : Part(root, path[0]);
-            Build.Label(parent, path[path.Length - 1], caption.Substring(caption.IndexOf('=') + 1));
+
+            if (caption[mark] == '=')
+            {
+                Build.Label(parent, path[path.Length - 1], caption.Substring(mark + 1));
+            }
+            else
+            {
+                Build.Wire(Part(parent, path[path.Length - 1], true), state, caption.Substring(mark + 1));
+            }
         }
 
         Engine.RegisterPrefab(name, root);
         return state;
     }
 
-    static GameObject Part(GameObject root, string name)
+    static GameObject Part(GameObject root, string name, bool make = false)
     {
         for (int i = 0; i < root.transform.childCount; i++)
         {
@@ -95,6 +118,11 @@ public static class UiPrefabs
             {
                 return root.transform.GetChild(i).gameObject;
             }
+        }
+
+        if (make)
+        {
+            return Build.Child(root, name);
         }
 
         throw new ArgumentException("No part " + name + " under " + root.name);

@@ -199,6 +199,7 @@ namespace UnityEngine
             coroutines.Clear();
             scenes.Clear();
             prefabs.Clear();
+            openers.Clear();
             suspend = frame = 0;
             pendingLoad = loadedLevel = -1;
             loadedLevelName = "";

@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine: the host's typed-command console, standing in for the phone's screen and touch.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 
 namespace UnityEngine
@@ -30,78 +30,85 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A button's persistent call: the public method on the first live, active component of the
-        /// type, with the text as its one argument when given. Returns null, or what went wrong.
+        /// A press of the first active, interactable button or switch on the screen whose persistent
+        /// call is that method of that type; a switch flips its value first. Returns null, or what went wrong.
         /// </summary>
-        public static string Click(string typeDotMethod, string text = null)
+        public static string Click(string typeDotMethod)
         {
-            int dot = typeDotMethod.LastIndexOf('.');
+            UI.Selectable part = SceneObjects.Where(Live).SelectMany(o => o.components.OfType<UI.Selectable>())
+                .FirstOrDefault(s => Pressable(s) == typeDotMethod);
 
-            if (dot < 1)
+            if (part == null)
             {
-                return "click takes Type.Method";
+                return "no button " + typeDotMethod + " on the screen";
             }
 
-            string typeName = typeDotMethod.Substring(0, dot);
-            string methodName = typeDotMethod.Substring(dot + 1);
-            Component target = null;
-
-            foreach (GameObject o in SceneObjects.ToList())
+            if (part is UI.Slider slider)
             {
-                if (!o || !o.activeInHierarchy)
-                {
-                    continue;
-                }
-
-                target = o.GetComponentsInChildren<Component>().FirstOrDefault(c => c.gameObject == o && c.GetType().Name == typeName);
-
-                if (target != null)
-                {
-                    break;
-                }
-            }
-
-            if (target == null)
-            {
-                return "no active " + typeName + " on the screen";
-            }
-
-            MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length <= 1);
-
-            if (method == null)
-            {
-                return typeName + " has no button " + methodName;
-            }
-
-            ParameterInfo[] parameters = method.GetParameters();
-            object[] arguments = new object[parameters.Length];
-
-            if (parameters.Length == 1)
-            {
-                Type type = parameters[0].ParameterType;
-
-                if (text == null)
-                {
-                    arguments[0] = parameters[0].HasDefaultValue ? parameters[0].DefaultValue : (type.IsValueType ? Activator.CreateInstance(type) : null);
-                }
-                else
-                {
-                    arguments[0] = type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-                }
+                slider.value = slider.value == slider.maxValue ? slider.minValue : slider.maxValue;
             }
 
             try
             {
-                method.Invoke(target, arguments);
+                Call(part).Invoke();
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Debug.LogError(e.InnerException);
+                Debug.LogError(e);
             }
 
             Frame();
             return null;
+        }
+
+        static UI.PersistentCall Call(UI.Selectable part)
+        {
+            return part is UI.Slider slider ? slider.onValueChanged : ((UI.Button)part).onClick;
+        }
+
+        // What pressing the part calls ("Type.Method"), or null when it cannot be pressed.
+        static string Pressable(UI.Selectable part)
+        {
+            string call = Call(part).ToString();
+            return part.interactable && part.enabled && call.Length > 0 ? call : null;
+        }
+
+        internal static readonly Dictionary<string, Action> openers = new Dictionary<string, Action>();
+
+        /// <summary>Registers a popup that no code of the game opens, for the console's open.</summary>
+        public static void RegisterOpen(string name, Action open)
+        {
+            openers[name] = open;
+        }
+
+        /// <summary>Opens a registered popup. Returns null, or what went wrong.</summary>
+        public static string Open(string name)
+        {
+            if (!openers.TryGetValue(name, out Action open))
+            {
+                return "open takes one of: " + string.Join(", ", openers.Keys);
+            }
+
+            try
+            {
+                open();
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e);
+            }
+
+            Frame();
+            return null;
+        }
+
+        /// <summary>The app goes to the background and comes back.</summary>
+        public static void Background()
+        {
+            ApplicationPause(true);
+            Frame();
+            ApplicationPause(false);
+            Frame();
         }
 
         /// <summary>
@@ -130,6 +137,12 @@ namespace UnityEngine
 
             UI.Text text = t.GetComponent<UI.Text>();
             screen.Append(new string(' ', depth * 2)).Append(t.gameObject.name);
+            string call = t.gameObject.components.OfType<UI.Selectable>().Select(Pressable).FirstOrDefault(c => c != null);
+
+            if (call != null)
+            {
+                screen.Append(" [").Append(call).Append(']');
+            }
 
             if (text != null)
             {
@@ -191,8 +204,13 @@ namespace UnityEngine
                         else error = "swipe X0 Y0 X1 Y1";
                         break;
                     case "click":
-                        if (words.Length < 2) error = "click Type.Method [TEXT]";
-                        else error = Click(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null);
+                        error = words.Length == 2 ? Click(words[1]) : "click Type.Method";
+                        break;
+                    case "open":
+                        error = words.Length == 2 ? Open(words[1]) : "open NAME";
+                        break;
+                    case "background":
+                        Background();
                         break;
                     case "wait":
                         if (numbers.Length == 1 && numbers[0] >= 0) Wait(numbers[0]);
@@ -209,7 +227,7 @@ namespace UnityEngine
                     case "quit":
                         return;
                     default:
-                        error = "commands: key NAME | tap [X Y] | swipe X0 Y0 X1 Y1 | click Type.Method [TEXT] | wait SECONDS | show | find TEXT | quit";
+                        error = "commands: key NAME | tap [X Y] | swipe X0 Y0 X1 Y1 | click Type.Method | open NAME | background | wait SECONDS | show | find TEXT | quit";
                         break;
                 }
 

@@ -165,6 +165,11 @@ namespace UnityEngine
                 return map.TryGetValue(o, out Object copy) ? copy : o;
             }
 
+            if (value is UI.PersistentCall call)
+            {
+                return new UI.PersistentCall { target = (Component)CopyValue(call.target, map), methodName = call.methodName };
+            }
+
             if (value is Array array && array.Rank == 1)
             {
                 Array made = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
