@@ -336,9 +336,9 @@ public class RunTests
         TilePos later = Grid.GridChunks[1].firstTile;
         later.SpawnLightning();
         Transform bolt = later.GetComponentInChildren<RotateCoin>().transform;
-        Vector3 turned = bolt.rotation.eulerAngles;
+        Quaternion turned = bolt.rotation;
         Engine.Wait(0.2f);
-        Assert.NotEqual(turned, bolt.rotation.eulerAngles);
+        Assert.NotEqual(turned, bolt.rotation);
 
         while (Grid.GridChunks.Count == 2)
         {

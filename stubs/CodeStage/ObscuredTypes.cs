@@ -13,7 +13,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value._value; }
         public static ObscuredInt operator ++(ObscuredInt value) { return value._value + 1; }
-        public static ObscuredInt operator --(ObscuredInt value) { return value._value - 1; }
 
         public bool Equals(ObscuredInt other) { return _value == other._value; }
         public override bool Equals(object obj) { return obj is ObscuredInt && Equals((ObscuredInt)obj); }

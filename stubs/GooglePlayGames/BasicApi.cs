@@ -3,11 +3,6 @@ namespace GooglePlayGames.BasicApi
 {
     public enum CommonStatusCodes
     {
-        Success = 0,
-        SignInRequired = 4,
-        NetworkError = 7,
-        InternalError = 8,
-        Timeout = 15
     }
 
     public class PlayGamesClientConfiguration

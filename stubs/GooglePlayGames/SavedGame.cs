@@ -7,35 +7,22 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public enum SelectUIStatus
     {
         SavedGameSelected,
-        UserClosedUI,
-        InternalError,
-        TimeoutError,
-        AuthenticationError,
-        BadInputError
+        UserClosedUI
     }
 
     public enum SavedGameRequestStatus
     {
-        Success,
-        TimeoutError,
-        InternalError,
-        AuthenticationError,
-        BadInputError
+        Success
     }
 
     public enum ConflictResolutionStrategy
     {
-        UseLongestPlaytime,
-        UseOriginal,
-        UseUnmerged
+        UseLongestPlaytime
     }
 
     public interface ISavedGameMetadata
     {
         string Filename { get; }
-        string Description { get; }
-        TimeSpan TotalTimePlayed { get; }
-        bool IsOpen { get; }
     }
 
     public interface ISavedGameClient
@@ -49,31 +36,24 @@ namespace GooglePlayGames.BasicApi.SavedGame
         void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback);
     }
 
+    // The stand-in keeps a game's name and data only, so an update's description and played time go unread.
     public class SavedGameMetadataUpdate
     {
-        public string UpdatedDescription { get; private set; }
-        public TimeSpan? UpdatedPlayedTime { get; private set; }
-
         public class Builder
         {
-            private string _description;
-            private TimeSpan? _playedTime;
-
             public Builder WithUpdatedPlayedTime(TimeSpan playedTime)
             {
-                _playedTime = playedTime;
                 return this;
             }
 
             public Builder WithUpdatedDescription(string description)
             {
-                _description = description;
                 return this;
             }
 
             public SavedGameMetadataUpdate Build()
             {
-                return new SavedGameMetadataUpdate { UpdatedDescription = _description, UpdatedPlayedTime = _playedTime };
+                return new SavedGameMetadataUpdate();
             }
         }
     }
@@ -83,9 +63,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
         private class Game : ISavedGameMetadata
         {
             public string Filename { get; set; }
-            public string Description { get; set; }
-            public TimeSpan TotalTimePlayed { get; set; }
-            public bool IsOpen { get; set; }
             public byte[] Data = new byte[0];
         }
 
@@ -107,7 +84,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
             {
                 _games[filename] = game = new Game { Filename = filename };
             }
-            game.IsOpen = true;
             callback(SavedGameRequestStatus.Success, game);
         }
 
@@ -116,15 +92,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
         {
             Game game = _games[metadata.Filename];
             game.Data = (byte[])updatedBinaryData.Clone();
-            if (updateForMetadata.UpdatedDescription != null)
-            {
-                game.Description = updateForMetadata.UpdatedDescription;
-            }
-            if (updateForMetadata.UpdatedPlayedTime.HasValue)
-            {
-                game.TotalTimePlayed = updateForMetadata.UpdatedPlayedTime.Value;
-            }
-            game.IsOpen = false;
             callback(SavedGameRequestStatus.Success, game);
         }
 

@@ -8,7 +8,6 @@ namespace Unibill
     public enum UnibillState
     {
         SUCCESS,
-        SUCCESS_WITH_ERRORS,
         INITIALISATION_FAILED
     }
 

@@ -27,9 +27,6 @@ namespace UnityEngine
             }
         }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-
         // Linear between keys, held at the first and last key's value outside them; 0 with no keys.
         public float Evaluate(float time)
         {

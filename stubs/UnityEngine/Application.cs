@@ -34,7 +34,6 @@ namespace UnityEngine
         public static RuntimePlatform platform => Engine.Platform;
         public static string installerName => Engine.InstallerName;
         public static int loadedLevel => Engine.loadedLevel;
-        public static string loadedLevelName => Engine.loadedLevelName;
 
         // The load happens at the end of the current frame.
         public static void LoadLevel(int index)

@@ -19,7 +19,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => go.GetComponent<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
     }
 
     public class Behaviour : Component

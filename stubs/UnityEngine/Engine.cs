@@ -22,7 +22,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
         internal static int suspend;  // above 0 while a scene is built: nothing wakes until it is whole
         internal static int frame, pendingLoad = -1, loadedLevel = -1;
-        internal static string loadedLevelName = "";
         internal static double gameTime;
 
         // Live scene objects (not destroyed, not assets) in creation order; a snapshot.
@@ -64,7 +63,6 @@ namespace UnityEngine
 
             FlushDestroy();
             loadedLevel = index;
-            loadedLevelName = scene.Key;
             suspend++;
 
             try
@@ -202,7 +200,6 @@ namespace UnityEngine
             openers.Clear();
             suspend = frame = 0;
             pendingLoad = loadedLevel = -1;
-            loadedLevelName = "";
             gameTime = 0;
             Time.timeScale = 1f;
             Input.Reset();
@@ -596,7 +593,7 @@ namespace UnityEngine
     // Fed by Engine.PressKey, TouchDown and TouchUp; mouse button 0 is the finger.
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> pendingDown = new HashSet<KeyCode>(), pendingUp = new HashSet<KeyCode>();
         internal static int pendingTouch; // 1 down, 2 up, in the next frame
         internal static Vector3 pendingPosition;
@@ -606,7 +603,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetMouseButtonDown(int button) => button == 0 && touchDown;
         public static bool GetMouseButtonUp(int button) => button == 0 && touchUp;
         public static bool GetMouseButton(int button) => button == 0 && touchHeld;
@@ -616,13 +612,11 @@ namespace UnityEngine
             foreach (KeyCode k in pendingDown)
             {
                 down.Add(k);
-                held.Add(k);
             }
 
             foreach (KeyCode k in pendingUp)
             {
                 up.Add(k);
-                held.Remove(k);
             }
 
             pendingDown.Clear();
@@ -648,7 +642,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             Clear();
-            held.Clear();
             pendingDown.Clear();
             pendingUp.Clear();
             pendingTouch = 0;

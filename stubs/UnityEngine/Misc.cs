@@ -25,16 +25,12 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
+        Escape = 27, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
     }
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8,
-        Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+        WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxEditor = 16
     }
 
     public static class Debug
@@ -76,7 +72,6 @@ namespace UnityEngine
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Prefs.TryGetValue(key, out int v) ? v : defaultValue;
         public static void SetInt(string key, int value) { Prefs[key] = value; Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
 
         public static void Save()
         {

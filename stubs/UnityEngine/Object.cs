@@ -231,10 +231,5 @@ namespace UnityEngine
         {
             return base.GetHashCode();
         }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
     }
 }

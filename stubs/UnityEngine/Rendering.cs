@@ -22,7 +22,6 @@ namespace UnityEngine
         Dictionary<string, Color> colors = new Dictionary<string, Color> { { "_Color", Color.white } };
         Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
-        public Material() { }
         public Material(string name) { this.name = name; }
 
         public Material(Material source)
@@ -43,10 +42,8 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] internal Material m_SharedMaterial;
-        [SerializeField] internal bool m_Enabled = true;
         Material ownMaterial; // not serialized: a copy starts sharing the original's sharedMaterial
 
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
 
         // The renderer's own copy, made on first read (named "<name> (Instance)"); setting one makes it current.
@@ -97,23 +94,15 @@ namespace UnityEngine
         readonly HashSet<string> triggers = new HashSet<string>();
 
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
     }
 
     // Silent.
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop;
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 }

@@ -4,10 +4,7 @@ using System.Reflection;
 
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : Behaviour
-    {
-        public Color color = Color.white;
-    }
+    public abstract class Graphic : Behaviour { }
 
     public class Text : Graphic
     {
