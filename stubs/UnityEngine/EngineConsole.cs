@@ -48,9 +48,15 @@ namespace UnityEngine
                 slider.value = slider.value == slider.maxValue ? slider.minValue : slider.maxValue;
             }
 
+            return Run(Call(part).Invoke);
+        }
+
+        // What a press or an open calls, its exception logged as the player loop logs the game's; then a frame.
+        static string Run(Action action)
+        {
             try
             {
-                Call(part).Invoke();
+                action();
             }
             catch (Exception e)
             {
@@ -89,17 +95,7 @@ namespace UnityEngine
                 return "open takes one of: " + string.Join(", ", openers.Keys);
             }
 
-            try
-            {
-                open();
-            }
-            catch (Exception e)
-            {
-                Debug.LogError(e);
-            }
-
-            Frame();
-            return null;
+            return Run(open);
         }
 
         /// <summary>The app goes to the background and comes back.</summary>
