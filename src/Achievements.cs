@@ -39,6 +39,7 @@ public static class Achievements
 			if (achievements.Length > 0)
 			{
 				Debug.Log("Got " + achievements.Length + " achievement instances");
+				_playerAchievements.Clear();
 				for (int i = 0; i < achievements.Length; i++)
 				{
 					var retrievedAchievement = achievements[i];

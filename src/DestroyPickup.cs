@@ -7,7 +7,7 @@ public class DestroyPickup : MonoBehaviour
     public bool isPooling = false;
     public float delayTime = 1.5f;
 
-    void Start()
+    void OnEnable()
     {
         StartCoroutine(DestroyPickupDelay());
     }

@@ -483,6 +483,7 @@ public class GiftOpenState : MonoBehaviour, UIState
 
     public void ProcessReward()
     {
+        _giftProcessesing = true;
         AudioHandler.Instance.soundFx.PlayOneShot(AudioHandler.Instance.buttonClick, AudioHandler.Instance.soundFxVolume);
 
         if (!isCoins)

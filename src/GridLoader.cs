@@ -567,7 +567,8 @@ public class GridLoader : MonoBehaviour
 
         if (gameOver)
         {
-            BitAnalytics.Analytics.Event("Game Over : Wrong Path", (float)_score);
+            if (!offTheSides)
+                BitAnalytics.Analytics.Event("Game Over : Wrong Path", (float)_score);
             _gameOver = true;
             characterControl.SetInput(false);
             characterControl.TankCubeAndPillar();

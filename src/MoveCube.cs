@@ -192,7 +192,7 @@ public class MoveCube : MonoBehaviour {
 	
 	
 	public void ChangeCharacter(int charID){
-		GameObject newCharacter = (GameObject)Instantiate(CharacterSelectControl.Instance.characters[0].gameObject);
+		GameObject newCharacter = (GameObject)Instantiate(CharacterSelectControl.Instance.ReturnCharacterObjectById(charID).gameObject);
 		
 		baseAnimation = newCharacter.GetComponent<Animator>();
 		

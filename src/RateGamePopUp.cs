@@ -35,6 +35,7 @@ public class RateGamePopUp : MonoBehaviour, UIState {
     {
         // Saved before OpenURL, which may send the app to the background.
         PlayerPrefs.SetInt("SeenRatePopUp", 1000);
+        PlayerPrefs.Save();
         BitAnalytics.Analytics.Event("Go To Rate Game");
         Application.OpenURL("https://play.google.com/store/apps/details?id=com.lanvavia.skyhoppers");
     }

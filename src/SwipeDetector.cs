@@ -35,7 +35,7 @@ public class SwipeDetector : MonoBehaviour
 	
 	void Update()
 	{
-		if(cube.IgnoreInputCheck())
+		if(cube.IgnoreInputCheck() && !Input.GetMouseButtonDown(0))
 			return;		
 		
 		if (Input.GetMouseButtonDown(0))

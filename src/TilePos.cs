@@ -364,6 +364,7 @@ public class TilePos : MonoBehaviour
 
         _shakePlatformCoroutine = StartCoroutine(ShakePlatformCoroutine());
 
+        yield return _speedCoroutine;
         shakePlatform = false;
         yield return null;
     }

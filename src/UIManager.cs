@@ -159,9 +159,9 @@ public class UIManager : MonoBehaviour {
         {
             Debug.Log("Returned a valid state: " + name);
 
-            UIState myState = obj.GetComponent<UIState>();
-
             GameObject o = GameObject.Instantiate(obj) as GameObject;
+
+            UIState myState = o.GetComponent<UIState>();
 
             currentPopupObjects.Add(name, o);
 

@@ -185,15 +185,21 @@ public class RunTests
 
         Game.Play();
         OnPath();
-        float start = Time.time;
+        TilePos under = Grid.GridChunks[0].Tiles[Grid.currentTilePosition];
+        Engine.Wait(0.25f);
+        float start = Time.time, was = under.transform.position.y, shaking = 0;
         log = "";
 
+        // Once the landing's bounce has played, the tile stands still until it shakes, then falls.
         while (!log.Contains("Game Over : Tile Collapse") && Time.time < start + 5)
         {
             log += Game.Log(Engine.Frame);
+            shaking += !under.tileFallen && under.transform.position.y != was ? Time.deltaTime : 0;
+            was = under.transform.position.y;
         }
 
         Assert.Contains("Game Over : Tile Collapse", log);
+        Assert.True(shaking > 0.15f, "the tile fell after shaking " + shaking + " s");
         HopsAfterTheGameOverDoNotCount(1);
     }
 
@@ -233,8 +239,13 @@ public class RunTests
         bolt.SpawnLightning();
         Assert.True(bolt.hasLightning);
         int score = Grid.GetScore() + Game.PathAhead.Count;
-        Game.Hop(KeyCode.UpArrow);
+        Touch();
+
+        // A finger pressed during the lightning's run and lifted after it hops nowhere.
+        Engine.TouchDown(new Vector2(540, 960));
         Engine.Wait(3);
+        Engine.TouchUp(new Vector2(540, 1500));
+        Engine.Wait(0.2f);
         Assert.Equal(entered.dismountTarget, Grid.currentTilePosition);
         Assert.Equal(score, Grid.GetScore());
         Assert.Equal(4, Grid.GridChunks.Count);

@@ -50,6 +50,7 @@ namespace LANTAVAN.Server
                     else
                     {
                         Debug.LogWarning("GooglePlaySaveWrapper - Save() : Failed to open saved game, aborting write");
+                        callback(new ServerResult { isSuccessful = false, error = result.error });
                     }
                 }
             );
@@ -128,6 +129,7 @@ namespace LANTAVAN.Server
                     else
                     {
                         Debug.LogWarning("GooglePlaySaveWrapper - Load() : Failed to open saved game, aborting write");
+                        callback(new ServerResult<byte[]> { isSuccessful = false, error = result.error });
                     }
                 }
             );
