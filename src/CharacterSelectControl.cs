@@ -178,7 +178,7 @@ public class CharacterSelectControl : MonoBehaviour
         {
             var go = characters[i].gameObject;
 
-            var newChar = Instantiate(go) as GameObject;
+            var newChar = Instantiate(go);
             newChar.transform.parent = transform;
 
             newChar.transform.localPosition = new Vector3(moveCamera.spacing * i, 0.0f, 0.0f);
@@ -279,7 +279,7 @@ public class CharacterSelectControl : MonoBehaviour
             GameObject.Destroy(MoveCube.Instance.character.transform.GetChild(0).gameObject);
         }
 
-        var go = Instantiate(spawnThis.gameObject) as GameObject;
+        var go = Instantiate(spawnThis.gameObject);
         Character newChar = go.GetComponent<Character>();
         MoveCube.Instance.baseAnimation = go.transform.GetComponentInChildren<Animator>();
 

@@ -35,14 +35,14 @@ public class CoinsUntilUnlockState : MonoBehaviour, UIState
 		{
 			giftObjects.SetActive (false);
 			notEnoughObject.SetActive (true);
-			int coinsUntil = 100 - (int)UserAssistant.LocalUser.currency;
+			int coinsUntil = 100 - UserAssistant.LocalUser.currency;
 			if (coinsUntil == 1)
 			{
 				textUntilunlock.text = "<color=#ffff00ff>" + coinsUntil +  "  </color>Coin  TO  GO";
 			}
 			else
 			{
-				textUntilunlock.text =  "<color=#ffff00ff>" + (100 - (int)UserAssistant.LocalUser.currency) + "  </color>Coins  TO  GO";
+				textUntilunlock.text =  "<color=#ffff00ff>" + coinsUntil + "  </color>Coins  TO  GO";
 			}
 		}
 	}

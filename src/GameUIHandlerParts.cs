@@ -392,7 +392,7 @@ public class GiftOpenState : MonoBehaviour, UIState
 
         CharacterOwnership.Instance.BuyCharacter(lockedObject.id);
 
-        GameObject character = Instantiate(lockedObject.gameObject) as GameObject;
+        GameObject character = Instantiate(lockedObject.gameObject);
         Transform prizeSpawn = GameObject.Find("PrizeSpawn").transform;
 
         character.transform.parent = prizeSpawn;
@@ -422,7 +422,7 @@ public class GiftOpenState : MonoBehaviour, UIState
 
         CharacterOwnership.Instance.BuyCharacter(lockedObject.id);
 
-        GameObject character = Instantiate(lockedObject.gameObject) as GameObject;
+        GameObject character = Instantiate(lockedObject.gameObject);
 
 
         Transform prizeSpawn = GameObject.Find("PrizeSpawn").transform;
@@ -443,7 +443,7 @@ public class GiftOpenState : MonoBehaviour, UIState
 
     public void UnlockCoinAmount()
     {
-        GameObject coins = Instantiate(coinObject) as GameObject;
+        GameObject coins = Instantiate(coinObject);
 
 
         Transform prizeSpawn = GameObject.Find("PrizeSpawn").transform;
@@ -881,7 +881,7 @@ public class LoanCharacterPopUpState : MonoBehaviour, UIState
 
     public void SpawnCharacterToShowCase()
     {
-        GameObject character = Instantiate(GameFlowManager.Instance.LoanedCharacterInfo().gameObject) as GameObject;
+        GameObject character = Instantiate(GameFlowManager.Instance.LoanedCharacterInfo().gameObject);
 
 
         Character lockedObject = character.GetComponent<Character>();

@@ -252,7 +252,7 @@ public class GridLoader : MonoBehaviour
                     } 
                 }
 
-                createdTiles.Add(new Vector2((int)newVec.x, (int)newVec.y), cube.GetComponent<TilePos>());
+                createdTiles.Add(newVec, tpScript);
             }
         }
         int idForChunk = _runningY;
@@ -466,7 +466,7 @@ public class GridLoader : MonoBehaviour
         if(currentTilePosition.x < 0 || currentTilePosition.x > 4)
         {
             offTheSides = true;
-            BitAnalytics.Analytics.Event("Game Over : Off Edge", (float)_score);
+            BitAnalytics.Analytics.Event("Game Over : Off Edge", _score);
             gameOver = true;
         }else
         if (currentTilePosition.y > _runningStartingY)
@@ -568,7 +568,7 @@ public class GridLoader : MonoBehaviour
         if (gameOver)
         {
             if (!offTheSides)
-                BitAnalytics.Analytics.Event("Game Over : Wrong Path", (float)_score);
+                BitAnalytics.Analytics.Event("Game Over : Wrong Path", _score);
             _gameOver = true;
             characterControl.SetInput(false);
             characterControl.TankCubeAndPillar();

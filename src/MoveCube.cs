@@ -128,7 +128,7 @@ public class MoveCube : MonoBehaviour {
 			index += rate * Time.deltaTime;
 			transform.position = Vector3.Lerp(from, to, index);
 			if(currentRot != lastRot){
-				character.transform.rotation = Quaternion.Slerp(fromRot, end, (float)curve.Evaluate(index));
+				character.transform.rotation = Quaternion.Slerp(fromRot, end, curve.Evaluate(index));
 			}
 			yield return null;
 		}
@@ -192,7 +192,7 @@ public class MoveCube : MonoBehaviour {
 	
 	
 	public void ChangeCharacter(int charID){
-		GameObject newCharacter = (GameObject)Instantiate(CharacterSelectControl.Instance.ReturnCharacterObjectById(charID).gameObject);
+		GameObject newCharacter = Instantiate(CharacterSelectControl.Instance.ReturnCharacterObjectById(charID).gameObject);
 		
 		baseAnimation = newCharacter.GetComponent<Animator>();
 		

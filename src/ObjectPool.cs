@@ -73,7 +73,7 @@ public class ObjectPool : MonoBehaviour
 
     private GameObject NewCopy(int index)
     {
-        GameObject obj = Instantiate(objectPrefabs[index]) as GameObject;
+        GameObject obj = Instantiate(objectPrefabs[index]);
         obj.name = objectPrefabs[index].name;
         return obj;
     }

@@ -78,7 +78,7 @@ public class TimedGiftPopUpState : MonoBehaviour, UIState {
 
         // Read before ClaimGift, so it reports the tier as it stood at the press. giftUnlockTier
         // must be a valid index into GIFT_TIERS.
-        BitAnalytics.Analytics.Event("Claim Timed Gift", (int)LANTAVAN.Server.Constants.GIFT_TIERS[ (int)LANTAVAN.Server.UserAssistant.LocalUser.giftUnlockTier]);
+        BitAnalytics.Analytics.Event("Claim Timed Gift", LANTAVAN.Server.Constants.GIFT_TIERS[LANTAVAN.Server.UserAssistant.LocalUser.giftUnlockTier]);
 
         TimedGift.Instance.ClaimGift();
         GameFlowManager.Instance.ServeGiftPopUp(GameFlowManager.GiftType.RandomCoinTimedGift);

@@ -101,7 +101,7 @@ public class UIManager : MonoBehaviour {
                 Destroy(currentObject);
             }
 
-			GameObject o = GameObject.Instantiate (obj) as GameObject;
+			GameObject o = GameObject.Instantiate (obj);
 
 			myState = o.GetComponent<UIState> ();
 
@@ -159,7 +159,7 @@ public class UIManager : MonoBehaviour {
         {
             Debug.Log("Returned a valid state: " + name);
 
-            GameObject o = GameObject.Instantiate(obj) as GameObject;
+            GameObject o = GameObject.Instantiate(obj);
 
             UIState myState = o.GetComponent<UIState>();
 
