@@ -126,9 +126,8 @@ public class CharacterSelectControl : MonoBehaviour
         {
             characterCamera.enabled = true;
 
-            var chosen = lastSelected;
-            ChangeCharacter(chosen);
-            currentCharacter = chosen;
+            ChangeCharacter(lastSelected);
+            currentCharacter = lastSelected;
             _currentCharacterTransform = characters[currentCharacter].gameObject.transform;
             characterCamera.transform.localPosition = new Vector3(_currentCharacterTransform.localPosition.x + _moveBuffer, characterCamera.transform.localPosition.y, _cameraDepth);
             StartCoroutine(PopInCamera());
@@ -255,8 +254,7 @@ public class CharacterSelectControl : MonoBehaviour
         int randomNum = Random.Range(0, LANTAVAN.Server.UserAssistant.GetCharactersOwnedCount());
         var randomChar = LANTAVAN.Server.UserAssistant.LocalUser.charactersOwned[randomNum];
 
-        var charObj = ReturnCharacterObjectById(randomChar);
-        return charObj;
+        return ReturnCharacterObjectById(randomChar);
     }
 
     public GameObject ChangeGameCharacter(int characterId, bool spawnRand = false)

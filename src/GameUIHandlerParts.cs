@@ -414,10 +414,7 @@ public class GiftOpenState : MonoBehaviour, UIState
 
     public void UnlockCharacterById(int id)
     {
-        int cID = id;
-
-
-        Character lockedObject = CharacterSelectControl.Instance.ReturnCharacterObjectById(cID);
+        Character lockedObject = CharacterSelectControl.Instance.ReturnCharacterObjectById(id);
         cachedCharacter = lockedObject;
 
         CharacterOwnership.Instance.BuyCharacter(lockedObject.id);

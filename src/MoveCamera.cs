@@ -50,9 +50,7 @@ public class MoveCamera : MonoBehaviour
 
         float distFromActual = transform.localPosition.x - _distanceFromTransform.x;
 
-        float num = distFromActual / spacing;
-
-        int currentCharacter = (int)Mathf.Round(num);
+        int currentCharacter = (int)Mathf.Round(distFromActual / spacing);
 
         if (_lastCharacter != currentCharacter && currentCharacter >= 0 && currentCharacter <= characterSelect.charCount)
         {

@@ -117,8 +117,7 @@ public class MoveCube : MonoBehaviour {
 					break;
 		}
 
-		Quaternion end = new Quaternion();
-		end = RotateDummy.transform.rotation * Quaternion.Euler(toRot);
+		Quaternion end = RotateDummy.transform.rotation * Quaternion.Euler(toRot);
 
 		float time = 0.1f;
 		float rate = 1.0f/time;

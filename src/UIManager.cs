@@ -185,12 +185,11 @@ public class UIManager : MonoBehaviour {
 
         if (currentPopupObjects.TryGetValue(name, out popUpObject))
         {
-            GameObject o = popUpObject.gameObject;
             UIState ui = popUpObject.GetComponent<UIState>();
             ui.EndState();
 
             currentPopupObjects.Remove(name);
-            Destroy(o);
+            Destroy(popUpObject);
         }
     }
 
@@ -205,8 +204,7 @@ public class UIManager : MonoBehaviour {
             if (entry.Value != null)
             {
 
-                GameObject o = entry.Value;
-                UIState ui = o.GetComponent<UIState>();
+                UIState ui = entry.Value.GetComponent<UIState>();
 
                 ui.EndState();
             }
@@ -219,24 +217,18 @@ public class UIManager : MonoBehaviour {
     /// </summary>
     public void CloseAllStates()
     {
-        GameObject o = currentObject;
-
         if (currentObject != null)
         {
-            UIState ui = o.GetComponent<UIState>();
+            UIState ui = currentObject.GetComponent<UIState>();
 
             if (ui.GetType() == typeof(LandingState))
             {
-                LandingState _landingState = (LandingState)ui;
-
-                _landingState.ClosePopUp();
+                ((LandingState)ui).ClosePopUp();
             }
 
             if (ui.GetType() == typeof(CharacterPurchaseState))
             {
-                CharacterPurchaseState _characterPurchaseState = (CharacterPurchaseState)ui;
-
-                _characterPurchaseState.CloseSelectCharacter();
+                ((CharacterPurchaseState)ui).CloseSelectCharacter();
             }
         }
     }
@@ -302,17 +294,13 @@ public class UIManager : MonoBehaviour {
 
     public void CheckLandingUpdate()
     {
-        GameObject o = currentObject;
-
         if (currentObject != null)
         {
-            UIState ui = o.GetComponent<UIState>();
+            UIState ui = currentObject.GetComponent<UIState>();
 
             if (ui.GetType() == typeof(LandingState))
             {
-                LandingState _landingState = (LandingState)ui;
-
-                _landingState.UpdateBestScores();
+                ((LandingState)ui).UpdateBestScores();
                 GridLoader.Instance.gameUI.SetCoinCount(LANTAVAN.Server.UserAssistant.LocalUser.currency);
             }
         }
@@ -378,15 +366,13 @@ public class UIManager : MonoBehaviour {
         {
             if (entry.Value != null)
             {
-                GameObject o = entry.Value;
-                UIState ui = o.GetComponent<UIState>();
+                UIState ui = entry.Value.GetComponent<UIState>();
 
                 Debug.Log("Promo");
 
                 if (ui.GetType() == typeof(CrossPromoPopUpState))
                 {
-                    CrossPromoPopUpState _promo = (CrossPromoPopUpState)ui;
-                    _promo.ClosePopup();
+                    ((CrossPromoPopUpState)ui).ClosePopup();
                     _canPressBack = false;
 
                     found = true;
@@ -398,8 +384,7 @@ public class UIManager : MonoBehaviour {
 
                 if (ui.GetType() == typeof(TutorialPopUpState))
                 {
-                    TutorialPopUpState _tute = (TutorialPopUpState)ui;
-                    _tute.ClosePopup();
+                    ((TutorialPopUpState)ui).ClosePopup();
                     _canPressBack = false;
 
                     found = true;
@@ -411,8 +396,7 @@ public class UIManager : MonoBehaviour {
 
                 if (ui.GetType() == typeof(LinkToGameServicesPopUp))
                 {
-                    LinkToGameServicesPopUp _link = (LinkToGameServicesPopUp)ui;
-                    _link.ClosePopup();
+                    ((LinkToGameServicesPopUp)ui).ClosePopup();
                     _canPressBack = false;
 
                     found = true;
@@ -424,8 +408,7 @@ public class UIManager : MonoBehaviour {
 
                 if (ui.GetType() == typeof(OptionsPopUpState))
                 {
-                    OptionsPopUpState _options = (OptionsPopUpState)ui;
-                    _options.ClosePopup();
+                    ((OptionsPopUpState)ui).ClosePopup();
                     _canPressBack = false;
 
                     found = true;
@@ -437,9 +420,8 @@ public class UIManager : MonoBehaviour {
 
                 if (ui.GetType() == typeof(QuitGamePopUpState))
                 {
-                    QuitGamePopUpState _quitGame = (QuitGamePopUpState)ui;
                     // Back while the quit prompt is open dismisses it rather than quitting.
-                    _quitGame.Close();
+                    ((QuitGamePopUpState)ui).Close();
                     _canPressBack = false;
 
                     found = true;
