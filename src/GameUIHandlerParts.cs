@@ -208,9 +208,9 @@ public class GameUIHandler : MonoBehaviour
     {
     }
 
-    void OnApplicationPause(bool focus)
+    void OnApplicationPause(bool paused)
     {
-         if (focus && gameActive && !_paused)
+         if (paused && gameActive && !_paused)
             PauseGame();
     }
 }

@@ -180,7 +180,7 @@ public class GridLoader : MonoBehaviour
                 GameObject cube;
 
                 int startDir = 0;
-                bool flag = false;
+                bool placeFlag = false;
                 if (startA)
                 {
                     cube = ObjectPool.instance.GetObjectForType("PartA", true);
@@ -195,7 +195,7 @@ public class GridLoader : MonoBehaviour
                         {
                             startDir = 1;
                         }
-                        flag = true;
+                        placeFlag = true;
                     }
                     startA = !startA;
                 }
@@ -213,7 +213,7 @@ public class GridLoader : MonoBehaviour
                         {
                             startDir = 1;
                         }
-                        flag = true;
+                        placeFlag = true;
                     }
                     startA = !startA;
                 }
@@ -228,7 +228,7 @@ public class GridLoader : MonoBehaviour
                 tpScript.gridLoader = this;
                
 
-                if (flag)
+                if (placeFlag)
                 {
                     tpScript.SetFlagOn(startDir);
                     startPositions.Add(tpScript);
@@ -255,10 +255,10 @@ public class GridLoader : MonoBehaviour
                 createdTiles.Add(newVec, tpScript);
             }
         }
-        int idForChunk = _runningY;
+        int chunkStartY = _runningY;
         _runningY = _runningY + rowSize;
 
-        GridChunks.Add(new GridChunk(createdTiles, _builtChunk, createdObjs, rowSize, idForChunk, startPositions, homeRow));
+        GridChunks.Add(new GridChunk(createdTiles, _builtChunk, createdObjs, rowSize, chunkStartY, startPositions, homeRow));
 
         if (GridChunks.Count == 1)
         {
@@ -289,36 +289,36 @@ public class GridLoader : MonoBehaviour
         {
             int randomClamp = UnityEngine.Random.Range(0, 11);
             listOfPossibleVectors = new List<Vector2>();
-            var rightVec = new Vector2(currentPosition.x + 1, currentPosition.y);
-            if (rightVec.x < gridX)
+            var nextVec = new Vector2(currentPosition.x + 1, currentPosition.y);
+            if (nextVec.x < gridX)
             {
-                if (rightVec != currentPosition && !SquareExists(rightVec))
+                if (nextVec != currentPosition && !SquareExists(nextVec))
                 {
                     if (currentPosition.y != _runningY - 1 || randomClamp <= 5)
                     {
-                        listOfPossibleVectors.Add(rightVec);
+                        listOfPossibleVectors.Add(nextVec);
                     }
                 }
             }
-            rightVec = new Vector2(currentPosition.x - 1, currentPosition.y);
-            if (rightVec.x >= 0)
+            nextVec = new Vector2(currentPosition.x - 1, currentPosition.y);
+            if (nextVec.x >= 0)
             {
-                if (rightVec != currentPosition && !SquareExists(rightVec))
+                if (nextVec != currentPosition && !SquareExists(nextVec))
                 {
                     if (currentPosition.y != _runningY - 1 || randomClamp <= 5)
                     {
-                        listOfPossibleVectors.Add(rightVec);
+                        listOfPossibleVectors.Add(nextVec);
                     }
                 }
             }
 
-            rightVec = new Vector2(currentPosition.x, currentPosition.y + 1);
+            nextVec = new Vector2(currentPosition.x, currentPosition.y + 1);
 
-            if (rightVec.y < _runningY)
+            if (nextVec.y < _runningY)
             {
-                if (rightVec != currentPosition && !SquareExists(rightVec))
+                if (nextVec != currentPosition && !SquareExists(nextVec))
                 {
-                    listOfPossibleVectors.Add(rightVec);
+                    listOfPossibleVectors.Add(nextVec);
                 }
             }
 
@@ -372,13 +372,10 @@ public class GridLoader : MonoBehaviour
 
             if (tpScript.isFirstSolutionTile)
             {
-                if (tpScript.isFirstSolutionTile)
+                var randomClamp = UnityEngine.Random.Range(0, 100);
+                if (randomClamp < _lightningProbability)
                 {
-                    var randomClamp = UnityEngine.Random.Range(0, 100);
-                    if (randomClamp < _lightningProbability)
-                    {
-                        tpScript.SpawnLightning();
-                    }
+                    tpScript.SpawnLightning();
                 }
                 tpScript.ChangeToPath();
             }

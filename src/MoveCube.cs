@@ -137,8 +137,8 @@ public class MoveCube : MonoBehaviour {
 
 	}
 
-	public void SetInput(bool on = false){
-		ignoreInput = on;
+	public void SetInput(bool ignore = false){
+		ignoreInput = ignore;
 	}
 
 	public void IgnoreInput(bool ignore = false, float timeOut = 0){

@@ -72,7 +72,7 @@ public class TilePos : MonoBehaviour
 
     GameObject currentSolutionTile;
 
-    public void Initialise(Vector2 position, float row)
+    public void Initialise(Vector2 position, float shakeDelay)
     {
         thisTileRenderer.material = originalMaterial;
         flagObject.gameObject.SetActive(false);
@@ -192,11 +192,11 @@ public class TilePos : MonoBehaviour
 
     public void ConfettiParticlePlay()
     {
-        GameObject spawnBird = ObjectPool.instance.GetObjectForType("Confetti", false);
-        spawnBird.transform.position = confettiSpawnPos.position;
-        spawnBird.transform.rotation = confettiSpawnPos.transform.rotation;
+        GameObject confetti = ObjectPool.instance.GetObjectForType("Confetti", false);
+        confetti.transform.position = confettiSpawnPos.position;
+        confetti.transform.rotation = confettiSpawnPos.transform.rotation;
 
-        StartCoroutine(PoolObject(spawnBird, 1.5f));
+        StartCoroutine(PoolObject(confetti, 1.5f));
     }
 
     IEnumerator PoolObject(GameObject obj, float delay)
@@ -230,10 +230,10 @@ public class TilePos : MonoBehaviour
             AudioHandler.Instance.soundFx.PlayOneShot(AudioHandler.Instance.powerUp, AudioHandler.Instance.soundFxVolume);
 
             Vector3 spawnPos = new Vector3(_lightningRef.transform.position.x, _lightningRef.transform.position.y, _lightningRef.transform.position.z);
-            GameObject spawnCoin = ObjectPool.instance.GetObjectForType("GetLightning", false);
-            spawnCoin.transform.position = spawnPos;
-            spawnCoin.transform.rotation = Quaternion.identity;
-            StartCoroutine(PoolObject(spawnCoin, 3.0f));
+            GameObject spawnLightning = ObjectPool.instance.GetObjectForType("GetLightning", false);
+            spawnLightning.transform.position = spawnPos;
+            spawnLightning.transform.rotation = Quaternion.identity;
+            StartCoroutine(PoolObject(spawnLightning, 3.0f));
 
             StartCoroutine(StartAutoComplete());
             StartCoroutine(DelaySoundPlay());
