@@ -86,7 +86,7 @@ public class GameFlowManager : MonoBehaviour
         UIManager.Instance.CheckGiftDisplay();
     }
 
-    public void ServeGiftPopUp(GiftType type, int characterId = -1, int coins = 0, float delay = 0)
+    public void ServeGiftPopUp(GiftType type, int characterId = NoCharacter, int coins = 0, float delay = 0)
     {
         StartCoroutine(ServeGift(type, characterId, coins, delay));
     }
