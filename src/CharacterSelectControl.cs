@@ -213,15 +213,15 @@ public class CharacterSelectControl : MonoBehaviour
         }
     }
 
-    public void ChangeCharacter(int num)
+    public void ChangeCharacter(int index)
     {
-        if (num < 0 || num > characters.Length - 1)
+        if (index < 0 || index > characters.Length - 1)
         {
             return;
         }
 
         characters[currentCharacter].ScaleDown();
-        currentCharacter = num;
+        currentCharacter = index;
         _currentCharacterTransform = characters[currentCharacter].gameObject.transform;
         characters[currentCharacter].ScaleUp();
 
